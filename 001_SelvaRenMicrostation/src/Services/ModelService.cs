@@ -4,15 +4,9 @@ using System.Linq;
 using Bentley.DgnPlatformNET;
 using Bentley.Interop.MicroStationDGN;
 using SelvaRen.Microstation.Adapters;
-using SelvaRen.Microstation.Constants;
-using SelvaRen.Microstation.DataAccess.WrapperClasses;
-using SelvaRen.Microstation.DataAccess.WrapperInterfaces;
-using SelvaRen.Microstation.Helpers;
 using SelvaRen.Microstation.Interfaces;
 using SelvaRen.Rules.Models;
 using SelvaRen.Microstation.Models;
-using DataAccess.WrapperClasses;
-using DataAccess.WrapperInterfaces;
 
 namespace SelvaRen.Microstation.Services
 {

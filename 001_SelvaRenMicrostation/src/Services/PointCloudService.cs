@@ -1,9 +1,7 @@
 using System;
 using Bentley.DgnPlatformNET;
 using SelvaRen.Microstation.Adapters;
-using SelvaRen.Microstation.Constants;
 using SelvaRen.Microstation.Interfaces;
-using SelvaRen.Microstation.Helpers;
 using Bentley.DgnPlatformNET.Elements;
 
 namespace SelvaRen.Microstation.Services

@@ -1,0 +1,38 @@
+using System.Linq;
+using SelvaRen.Microstation.Services;
+using Xunit;
+
+namespace SelvaRen.Tests
+{
+    public class MicrostationServicesTests
+    {
+        [Fact]
+        public void ServicesReadWhatTheDesignFileHolds()
+        {
+            var file = DesignFiles.Create(new
+            {
+                colorTable = "Standard",
+                levels = new[] { "Default", "Walls" },
+                models = new object[]
+                {
+                    new { id = 0, name = "Ground", type = "Normal", elements = new object[]
+                    {
+                        new { id = 101, type = "Line", level = "Walls" },
+                        new { id = 102, type = "CellHeader", level = "Default", name = "DOOR" }
+                    } },
+                    new { id = 1, name = "Sheet A", type = "Sheet" }
+                }
+            });
+            var designFileService = new DesignFileService();
+            var elements = new ElementService(designFileService);
+            var models = new ModelService(designFileService);
+
+            var cells = elements.GetCellsInModels(file).Single();
+            Assert.Equal(("Ground", "DOOR", 102L), (cells.ModelName, cells.Cells.Single().CellName, cells.Cells.Single().ElementId));
+            Assert.Equal(new long[] { 102 }, elements.GetElementsOnDefaultLevel(file).Single().ElementIds);
+            Assert.Equal("Standard", models.GetColorTableName(file));
+            Assert.Equal(1, models.GetSheetCount(file).ActualSheetCount);
+            Assert.Equal(1, models.GetNormalModelCount(file));
+        }
+    }
+}
