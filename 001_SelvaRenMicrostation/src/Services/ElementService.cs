@@ -365,6 +365,7 @@ namespace SelvaRen.Microstation.Services
                 MsdElementType.msdElementTypeShape => ElementType.Shape,
                 MsdElementType.msdElementTypeCurve => ElementType.Curve,
                 MsdElementType.msdElementTypeArc => ElementType.Arc,
+                MsdElementType.msdElementTypeTag => ElementType.Tag,
                 MsdElementType.msdElementTypeComplexString => ElementType.ComplexString,
                 MsdElementType.msdElementTypeConic => ElementType.Conic,
                 MsdElementType.msdElementTypeComplexShape => ElementType.ComplexShape,

@@ -96,11 +96,11 @@ namespace SelvaRen.Rules.Modules
                 // Check if view name contains the required structure number
                 if (!_patternParser.ContainsStructureNumber(viewName, _structurePattern))
                 {
-                    // Blank or whitespace names are marked Empty, and any other name lacking the
-                    // pattern is marked MissingStructure.
+                    // Blank or whitespace names are marked Missing, and any other name lacking the
+                    // pattern is marked InvalidPattern.
                     var issue = string.IsNullOrWhiteSpace(viewName)
-                        ? StructureValidationIssue.Empty
-                        : StructureValidationIssue.MissingStructure;
+                        ? StructureValidationIssue.Missing
+                        : StructureValidationIssue.InvalidPattern;
 
                     structureValidationIssues.Add(new NamedViewStructureInfo
                     {

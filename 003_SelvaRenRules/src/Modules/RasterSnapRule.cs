@@ -85,7 +85,7 @@ namespace SelvaRen.Rules.Modules
                 this.Name,
                 failureMessages,
                 this.Severity,
-                "Change snap on references as necessary.");
+                "Change snap on rasters as necessary.");
         }
     }
 }

@@ -108,7 +108,7 @@ namespace SelvaRen.Rules.Modules
             else
             {
                 // The fail advice is fixed text and does not depend on the expected snap value.
-                var consequence = $"Change snap on rasters as necessary.";
+                var consequence = $"Change snap on references as necessary.";
                 return _reportFindingFactory.CreateFailFinding(Name, message, Severity, consequence);
             }
         }

@@ -6,7 +6,6 @@ using SelvaRen.Rules.Models;
 using SelvaRen.Rules.Models.Enums;
 using SelvaRen.Shared.Enumerations;
 using SelvaRen.Shared.Services;
-using SelvaRen.Shared.Services.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

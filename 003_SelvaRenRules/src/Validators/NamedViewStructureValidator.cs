@@ -8,7 +8,7 @@ namespace SelvaRen.Rules.Validators
 
     /// <summary>
     /// The input holds views already found not to match the pattern; only those tagged
-    /// InvalidFormat are listed.
+    /// InvalidPattern are listed.
     /// </summary>
     public class NamedViewStructureValidator : INamedViewStructureValidator, IValidator
     {
@@ -22,7 +22,7 @@ namespace SelvaRen.Rules.Validators
 
             // Views tagged with any other issue are dropped from the listing but still make the
             // result false.
-            var actualInvalidViews = viewsList.Where(v => v.ValidationIssue == StructureValidationIssue.InvalidFormat).ToList();
+            var actualInvalidViews = viewsList.Where(v => v.ValidationIssue == StructureValidationIssue.InvalidPattern).ToList();
 
             var message = "";
 
@@ -31,7 +31,7 @@ namespace SelvaRen.Rules.Validators
                 var viewNames = string.Join(", ", actualInvalidViews.Select(v => $"\"{v.Name}\""));
                 message += $"Found {actualInvalidViews.Count} views with invalid pattern format: {viewNames}\n";
             }
-            // If none are InvalidFormat, this returns false with an empty message.
+            // If none are InvalidPattern, this returns false with an empty message.
             return (false, message.Trim());
         }
     }

@@ -1,0 +1,7 @@
+namespace SelvaRen.Logging
+{
+    public interface ILoggingService
+    {
+        void LogDiagnostics(string message);
+    }
+}

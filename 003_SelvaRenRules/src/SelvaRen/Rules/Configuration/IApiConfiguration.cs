@@ -1,0 +1,10 @@
+namespace SelvaRen.Rules.Configuration
+{
+    public interface IApiConfiguration
+    {
+        string DataFileName { get; }
+        int KeyDerivationIterations { get; }
+        int MinimumSaltLength { get; }
+        string ApplicationFolderName { get; }
+    }
+}

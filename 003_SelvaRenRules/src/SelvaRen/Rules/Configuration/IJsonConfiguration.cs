@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace SelvaRen.Rules.Configuration
+{
+    public interface IJsonConfiguration
+    {
+        JsonSerializerSettings serializerSettings { get; }
+    }
+}

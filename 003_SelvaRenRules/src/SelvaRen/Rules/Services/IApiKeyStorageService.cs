@@ -1,0 +1,11 @@
+namespace SelvaRen.Rules.Services
+{
+    public interface IApiKeyStorageService
+    {
+        void ClearApiKey();
+
+        string GetApiKey();
+
+        void SaveApiKey(string apiKey);
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelvaRen.Rules.Validators
+{
+    /// <summary>
+    /// The check of <see cref="PointCloudValidator"/>.
+    /// </summary>
+    public interface IPointCloudValidator
+    {
+        (bool result, string message) ValidatePointCloudCount(int actualCount, int expectedCount);
+    }
+}

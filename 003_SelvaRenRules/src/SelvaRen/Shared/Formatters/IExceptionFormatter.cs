@@ -1,0 +1,9 @@
+using System;
+
+namespace SelvaRen.Shared.Formatters
+{
+    public interface IExceptionFormatter
+    {
+        string FormatException(Exception exception);
+    }
+}

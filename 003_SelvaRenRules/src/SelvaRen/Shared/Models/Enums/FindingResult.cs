@@ -1,0 +1,8 @@
+namespace SelvaRen.Shared.Models.Enums
+{
+    public enum FindingResult
+    {
+        Pass,
+        Fail
+    }
+}

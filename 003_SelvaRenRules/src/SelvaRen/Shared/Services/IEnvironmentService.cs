@@ -1,0 +1,10 @@
+namespace SelvaRen.Shared.Services
+{
+    public interface IEnvironmentService
+    {
+        string LocalApplicationDataPath { get; }
+        string UserDomainName { get; }
+        string MachineName { get; }
+        string UserName { get; }
+    }
+}

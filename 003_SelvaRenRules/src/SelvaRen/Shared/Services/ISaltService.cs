@@ -1,0 +1,7 @@
+namespace SelvaRen.Shared.Services
+{
+    public interface ISaltService
+    {
+        byte[] GenerateSalt(string input, int minimumLength);
+    }
+}
