@@ -73,7 +73,11 @@ namespace SelvaRen.Rules.Services
                 // Any failure here, including a bad response or invalid rule set JSON, collapses
                 // into (null, false) with no exception.
                 var response = await _cloudClient.PostAsync<CopyRuleSetResponse>($"/api/RuleSet/{ruleSetId}/copy", request).ConfigureAwait(true);
-                return (_serializationService.Deserialize<RuleSetConfiguration>(response.RuleSetJson, _jsonConfiguration.serializerSettings), true);
+                // The copy is a cloud set under its new id, as the listing below tags each entry.
+                var copy = _serializationService.Deserialize<RuleSetConfiguration>(response.RuleSetJson, _jsonConfiguration.serializerSettings);
+                copy.Source = RuleSetSource.Cloud;
+                copy.CloudId = response.NewRuleSetId;
+                return (copy, true);
             }
             catch (Exception)
             {
