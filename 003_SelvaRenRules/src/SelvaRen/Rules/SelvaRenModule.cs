@@ -7,6 +7,7 @@ using SelvaRen.Licensing;
 using SelvaRen.Licensing.Configuration;
 using SelvaRen.Logging;
 using SelvaRen.Microstation.Services;
+using SelvaRen.Processor.Services;
 using SelvaRen.Rules.Configuration;
 using SelvaRen.Rules.Factories;
 using SelvaRen.Rules.Models;
@@ -64,6 +65,8 @@ namespace SelvaRen.Rules
                 .As<ICloudClientService>().SingleInstance();
             builder.RegisterType<CloudRuleSetService>().As<ICloudRuleSetService>().SingleInstance();
             builder.RegisterType<RuleConfigurationService>().As<IRuleConfigurationService>().SingleInstance();
+
+            builder.RegisterType<QueueService>().As<IQueueService>().SingleInstance();
         }
     }
 }
