@@ -41,7 +41,7 @@ public sealed class SettingsViewModel : ViewModel
         // The version is set before the license check, so AppVersion is filled even when the cloud
         // product is unlicensed; in that case ApiKey is never read from storage and stays null.
         InitializeViewModel();
-        IsCloudLicensed = _licenseCheckerService.IsProductLicensed(SelvaRen.Shared.Models.Enums.ProductType.SelvaRenCloud);
+        IsCloudLicensed = _licenseCheckerService.IsProductLicensed(SelvaRen.Shared.Enumerations.ProductName.SelvaRenCloud);
         if (IsCloudLicensed)
         {
             ApiKey = _apiKeyStorage.GetApiKey();

@@ -1,0 +1,15 @@
+using System;
+
+namespace SelvaRen.UI.Services
+{
+    public interface ITimerService
+    {
+        event EventHandler Tick;
+
+        void SetInterval(TimeSpan interval);
+
+        void Start();
+
+        void Stop();
+    }
+}

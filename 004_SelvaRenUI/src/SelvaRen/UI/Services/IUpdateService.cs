@@ -1,0 +1,7 @@
+namespace SelvaRen.UI.Services
+{
+    public interface IUpdateService
+    {
+        void CheckAndRunUpdates();
+    }
+}

@@ -1,0 +1,9 @@
+using SelvaRen.Rules.Configuration;
+
+namespace SelvaRen.UI.ViewModels.Dialogs
+{
+    public interface IAddEditRuleSetDialogViewModel
+    {
+        RuleSetConfiguration NewRuleSet { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace SelvaRen.UI.ViewModels.Dialogs
+{
+    public interface IReportDialogViewModel
+    {
+        Task ExportToExcel();
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace SelvaRen.UI.Views.Dialogs
+{
+    public partial class AddEditRuleSetDialog : UserControl
+    {
+        public AddEditRuleSetDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
