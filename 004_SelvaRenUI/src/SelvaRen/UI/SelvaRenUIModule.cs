@@ -3,13 +3,14 @@ using SelvaRen.Projectwise;
 using SelvaRen.UI.Factories;
 using SelvaRen.UI.Services;
 using SelvaRen.UI.ViewModels.Pages;
+using SelvaRen.UI.Views;
 using Wpf.Ui;
 
 namespace SelvaRen.UI
 {
     /// <summary>
     /// The window's registrations, beside SelvaRenModule: its services, factories and page view
-    /// models, and ProjectWise.
+    /// models, the main window, and ProjectWise.
     /// </summary>
     public class SelvaRenUIModule : Module
     {
@@ -30,6 +31,8 @@ namespace SelvaRen.UI
 
             builder.RegisterType<CurrentQueueViewModel>().SingleInstance();
             builder.RegisterType<SettingsViewModel>().SingleInstance();
+            builder.RegisterType<RuleSetsViewModel>().SingleInstance();
+            builder.RegisterType<MainWindow>();
         }
     }
 }
