@@ -205,6 +205,28 @@ namespace SelvaRen.Tests
         }
 
         [Theory]
+        [InlineData("RequireAll", FindingResult.Fail, "Missing")]
+        [InlineData("RequireAny", FindingResult.Pass, "Survey")]
+        public void RequiredReferencesFollowTheirMode(string mode, FindingResult result, string text)
+        {
+            using var container = Container();
+            var rule = CreateRule(container, "RequiredReferenceRule", new() { ["Required References (one per line)"] = "Survey\nMissing", ["Reference Mode"] = mode });
+
+            var finding = rule.Validate(DesignFiles.Open(Write()));
+
+            Assert.Equal(result, finding.Result);
+            Assert.Contains(text, finding.Description);
+        }
+
+        [Fact]
+        public void RuleFactoryMakesOnlyRules()
+        {
+            using var container = Container();
+
+            Assert.Throws<ArgumentException>(() => container.Resolve<IRuleFactory>().CreateRule(typeof(RuleSet)));
+        }
+
+        [Theory]
         [InlineData("Plan S101", "S[NUMBER:3]", false, true)]
         [InlineData("Plan S1A1", "S[NUMBER:3]", false, false)]
         [InlineData("AB-12", "[LETTER:2]-[NUMBER:1-3]", true, true)]
