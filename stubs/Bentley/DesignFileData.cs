@@ -24,7 +24,7 @@ using System.Text.Json;
 
 namespace Bentley.StandIn
 {
-    public sealed class DesignFileData
+    internal sealed class DesignFileData
     {
         private static readonly JsonSerializerOptions Options = new() { PropertyNameCaseInsensitive = true };
 
@@ -50,7 +50,7 @@ namespace Bentley.StandIn
             !string.IsNullOrEmpty(file) && File.Exists(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Path), file));
     }
 
-    public sealed class ModelData
+    internal sealed class ModelData
     {
         public int Id { get; set; }
         public string Name { get; set; } = "";
@@ -65,7 +65,7 @@ namespace Bentley.StandIn
         public bool IsSheet => string.Equals(Type, "Sheet", StringComparison.OrdinalIgnoreCase);
     }
 
-    public sealed class ElementData
+    internal sealed class ElementData
     {
         public long Id { get; set; }
         public string Type { get; set; } = "";
@@ -83,7 +83,7 @@ namespace Bentley.StandIn
         public bool IsPlatformOnly => Type is "RasterFrame" or "PointCloud";
     }
 
-    public sealed class AttachmentData
+    internal sealed class AttachmentData
     {
         public string Name { get; set; } = "";
         public string File { get; set; } = "";

@@ -90,13 +90,11 @@ namespace Bentley.Interop.MicroStationDGN
 
     public class ModelReferences(List<ModelReference> models) : IEnumerable
     {
-        public int Count => models.Count;
         public IEnumerator GetEnumerator() => models.GetEnumerator();
     }
 
     public class Levels(List<Level> levels) : IEnumerable
     {
-        public int Count => levels.Count;
         public IEnumerator GetEnumerator() => levels.GetEnumerator();
     }
 
