@@ -57,7 +57,7 @@ namespace Bentley.DgnPlatformNET
     {
         private DgnDocument(string path) => FileName = path;
 
-        public string FileName { get; }
+        internal string FileName { get; }
 
         public static DgnDocument CreateForLocalFile(string path) => new(path);
     }
