@@ -219,6 +219,20 @@ namespace SelvaRen.Tests
         }
 
         [Fact]
+        public void NonDisplayingReferencesCountsEveryModelAgainstTheExpectedCount()
+        {
+            using var container = Container();
+            var rule = CreateRule(container, "NonDisplayingReferencesRule", new() { ["Expected Non-Displaying References Count"] = 1 });
+
+            var bothHidden = rule.Validate(DesignFiles.Open(Write(d => { Reference(d)["display"] = false; d["models"][1]["attachments"][0]["display"] = false; })));
+            var oneHidden = rule.Validate(DesignFiles.Open(Write(d => Reference(d)["display"] = false)));
+
+            Assert.Equal(FindingResult.Pass, bothHidden.Result);
+            Assert.Equal(FindingResult.Fail, oneHidden.Result);
+            Assert.EndsWith("attached: A101: []", oneHidden.Description);
+        }
+
+        [Fact]
         public void RuleFactoryMakesOnlyRules()
         {
             using var container = Container();

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using SelvaRen.Microstation.Models;
 using SelvaRen.Microstation.Interfaces;
 using SelvaRen.Microstation.Services;
 using SelvaRen.Rules.Attributes;
@@ -63,8 +65,13 @@ namespace SelvaRen.Rules.Modules
             if (file is null)
                 throw new ArgumentNullException(nameof(file));
 
-            // Get non-displaying references using the service
-            var nonDisplayedReferences = _referenceService.GetNonDisplayedReferences(file);
+            // Every model, with its non-displayed references (none when the service omits it),
+            // whose count differs from the expected one
+            var hiddenByModel = _referenceService.GetNonDisplayedReferences(file).ToDictionary(r => r.ModelName);
+            var nonDisplayedReferences = _referenceService.GetModelReferences(file)
+                .Select(m => hiddenByModel.GetValueOrDefault(m.ModelName) ?? new ReferenceDisplayInfo { ModelName = m.ModelName, NonDisplayedReferences = [] })
+                .Where(r => r.NonDisplayedReferences.Count != _expectedReferencesCount)
+                .ToList();
 
             // Validate using the validator component
             var (isValid, failureMessages) = _referenceDisplayValidator.ValidateNonDisplayedReferences(

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using SelvaRen.Processor.Models;
 using SelvaRen.Processor.Models.Enums;
 using SelvaRen.Shared.Models;
+using SelvaRen.Shared.Models.Enums;
 using SelvaRen.UI.Factories;
 using SelvaRen.UI.ViewModels.Dialogs;
 using SelvaRen.UI.Views.Dialogs;
@@ -184,5 +185,7 @@ public class ReportService : IReportService
         report.Summary.MajorFindings += item.Report.Summary.MajorFindings;
         report.Summary.MinorFindings += item.Report.Summary.MinorFindings;
         report.Summary.PassedFindings += item.Report.Summary.PassedFindings;
+        if (item.Report.Summary.OverallResult == FindingResult.Fail)
+            report.Summary.OverallResult = FindingResult.Fail;
     }
 }
