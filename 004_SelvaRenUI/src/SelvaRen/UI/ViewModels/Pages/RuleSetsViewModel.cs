@@ -122,8 +122,9 @@ namespace SelvaRen.UI.ViewModels.Pages
         }
 
         /// <summary>
-        /// Saves the edited copy in place of the selected set; a local set saved under a new name
-        /// leaves its old file, which is deleted.
+        /// Saves the edited copy in place of the selected set; a new name first gets the name and
+        /// description check of a new set, and a local set saved under it leaves its old file,
+        /// which is deleted.
         /// </summary>
         private async Task EditRuleSetAsync()
         {
@@ -132,7 +133,9 @@ namespace SelvaRen.UI.ViewModels.Pages
                 return;
 
             var (edited, confirmed) = await _ruleDialogService.ShowEditRuleSetDialogAsync(original).ConfigureAwait(true);
-            if (!confirmed || !(await _ruleManagementService.SaveRuleSetAsync(edited).ConfigureAwait(true)).Success)
+            if (!confirmed || !(edited.Name != original.Name
+                    ? (await _ruleManagementService.CreateLocalRuleSetAsync(edited).ConfigureAwait(true)).Created
+                    : (await _ruleManagementService.SaveRuleSetAsync(edited).ConfigureAwait(true)).Success))
                 return;
 
             if (edited.Source == RuleSetSource.Local && edited.Name != original.Name)
