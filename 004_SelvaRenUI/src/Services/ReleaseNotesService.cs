@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 public class ReleaseNotesService : IReleaseNotesService
 {
     private const string ReleaseNotesUrl = "https://downloads.cadvendor.example/releases/notes.json";
+    private const string ReleaseNotesUrlVariable = "SELVAREN_RELEASE_NOTES_URL";
     private readonly HttpClient _httpClient;
 
     /// <summary>
@@ -31,7 +32,7 @@ public class ReleaseNotesService : IReleaseNotesService
         // callers never see an exception and always get a non-null result.
         try
         {
-            var response = await _httpClient.GetStringAsync(ReleaseNotesUrl).ConfigureAwait(true);
+            var response = await _httpClient.GetStringAsync(Environment.GetEnvironmentVariable(ReleaseNotesUrlVariable) ?? ReleaseNotesUrl).ConfigureAwait(true);
             // A body of literal "null" deserializes to null, so this falls back to an empty
             // ReleaseNotes rather than the sample data; malformed JSON throws and takes the sample
             // path instead.
