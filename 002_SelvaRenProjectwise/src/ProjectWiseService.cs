@@ -143,7 +143,7 @@ namespace SelvaRen.Projectwise
 
             // The first data source is pre-filled. The dialog may write back up to
             // MAXIMUM_STRING_LENGTH characters.
-            StringBuilder defaultDataSourceName = new StringBuilder(dataSources[0]);
+            StringBuilder defaultDataSourceName = new StringBuilder(dataSources[0], MAXIMUM_STRING_LENGTH);
             DialogReturnCodes response = (DialogReturnCodes)aaApi_LoginDlgExt(
                 this._windowHandle,
                 "Log In",

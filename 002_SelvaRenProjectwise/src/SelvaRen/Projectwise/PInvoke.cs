@@ -27,11 +27,16 @@ namespace SelvaRen.Projectwise
         [DllImport(ClientLibrary, CharSet = CharSet.Unicode)]
         public static extern int aaApi_SelectDatasources();
 
-        [DllImport(ClientLibrary, CharSet = CharSet.Unicode)]
-        public static extern string aaApi_GetDatasourceFullName(int index);
+        // These two return text that the client library keeps: it is read, never freed.
+        [DllImport(ClientLibrary, CharSet = CharSet.Unicode, EntryPoint = "aaApi_GetDatasourceFullName")]
+        private static extern nint GetDatasourceFullName(int index);
 
-        [DllImport(ClientLibrary, CharSet = CharSet.Unicode)]
-        public static extern string aaApi_GetWorkingDirectory();
+        public static string aaApi_GetDatasourceFullName(int index) => Marshal.PtrToStringUni(GetDatasourceFullName(index));
+
+        [DllImport(ClientLibrary, CharSet = CharSet.Unicode, EntryPoint = "aaApi_GetWorkingDirectory")]
+        private static extern nint GetWorkingDirectory();
+
+        public static string aaApi_GetWorkingDirectory() => Marshal.PtrToStringUni(GetWorkingDirectory());
 
         [DllImport(ClientLibrary, CharSet = CharSet.Unicode)]
         public static extern bool aaApi_CopyOutDocument(int projectId, int documentId, string workingDirectory, StringBuilder fileName, int bufferSize);
