@@ -12,9 +12,9 @@
  *     "attachments": [ { "name": "", "file": "", "model": "", "description": "", "logicalName": "", "display": true,
  *       "nestLevel": 1, "locatable": true, "snappable": true } ] } ] }
  *
- * Missing fields read as empty, false or 0. A level is in use when an element of any model lies on
- * it; a raster's location resolves when its file exists (relative paths against the design file's
- * folder).
+ * Missing fields read as empty, false or 0; a raster frame whose "path" is null has no attach
+ * moniker. A level is in use when an element of any model lies on it; a raster's location resolves
+ * when its file exists (relative paths against the design file's folder).
  */
 using System;
 using System.Collections.Generic;

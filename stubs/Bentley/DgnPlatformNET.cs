@@ -208,7 +208,7 @@ namespace Bentley.DgnPlatformNET.Elements
         {
             Element element = data.Type switch
             {
-                "RasterFrame" => new RasterFrameElement(new DgnDocumentMoniker(file, data.Path))
+                "RasterFrame" => new RasterFrameElement(data.Path == null ? null : new DgnDocumentMoniker(file, data.Path))
                 {
                     LockedState = data.Locked,
                     SnappableState = data.Snappable,

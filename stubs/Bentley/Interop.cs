@@ -44,6 +44,7 @@ namespace Bentley.Interop.MicroStationDGN
         msdElementTypeBsplineBoundary,
         msdElementTypeBsplineKnot,
         msdElementTypeBsplineWeight,
+        msdElementTypeBsplineCurve,
         msdElementTypeDimension,
         msdElementTypeSharedCellDefinition,
         msdElementTypeSharedCell,
@@ -146,8 +147,7 @@ namespace Bentley.Interop.MicroStationDGN
     public class Element
     {
         public MsdElementType Type { get; private set; }
-        public long ID { get; private set; }
-        public long ID64 => ID;
+        public long ID64 { get; private set; }
         public Level Level { get; private set; }
 
         internal static Element From(ElementData data, Level level)
@@ -160,7 +160,7 @@ namespace Bentley.Interop.MicroStationDGN
                 _ => new Element()
             };
             element.Type = type;
-            element.ID = data.Id;
+            element.ID64 = data.Id;
             element.Level = level;
             return element;
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using SelvaRen.Microstation.Models.Enums;
 using SelvaRen.Microstation.Services;
 using Xunit;
 
@@ -18,7 +19,9 @@ namespace SelvaRen.Tests
                     new { id = 0, name = "Ground", type = "Normal", elements = new object[]
                     {
                         new { id = 101, type = "Line", level = "Walls" },
-                        new { id = 102, type = "CellHeader", level = "Default", name = "DOOR" }
+                        new { id = 102, type = "CellHeader", level = "Default", name = "DOOR" },
+                        new { id = 103, type = "BsplineCurve", level = "Walls" },
+                        new { id = 104, type = "RasterFrame", level = "Walls", path = (string)null }
                     } },
                     new { id = 1, name = "Sheet A", type = "Sheet" }
                 }
@@ -26,6 +29,7 @@ namespace SelvaRen.Tests
             var designFileService = new DesignFileService();
             var elements = new ElementService(designFileService);
             var models = new ModelService(designFileService);
+            var rasters = new RasterService(designFileService);
 
             var cells = elements.GetCellsInModels(file).Single();
             Assert.Equal(("Ground", "DOOR", 102L), (cells.ModelName, cells.Cells.Single().CellName, cells.Cells.Single().ElementId));
@@ -33,6 +37,9 @@ namespace SelvaRen.Tests
             Assert.Equal("Standard", models.GetColorTableName(file));
             Assert.Equal(1, models.GetSheetCount(file).ActualSheetCount);
             Assert.Equal(1, models.GetNormalModelCount(file));
+            Assert.Empty(elements.GetElementTypesInNormalModels(file, ElementType.Line | ElementType.Cell | ElementType.Bspline));
+            Assert.Equal(["No Path"], rasters.GetRastersWithIncorrectPath(file, "P:").Single().RastersWithIncorrectPath);
+            Assert.Equal(["No Path"], rasters.GetRastersWithoutFolder(file, "img").Single().RastersWithoutFolder);
         }
     }
 }

@@ -349,7 +349,7 @@ namespace SelvaRen.Microstation.Services
 
         /// <summary>
         /// Several B-spline element kinds collapse into one Bspline flag, so allowing Bspline
-        /// allows all five. Any kind not listed maps to None.
+        /// allows all six. Any kind not listed maps to None.
         /// </summary>
         private static ElementType GetElementType(Element element)
         {
@@ -376,6 +376,7 @@ namespace SelvaRen.Microstation.Services
                 MsdElementType.msdElementTypeBsplineBoundary => ElementType.Bspline,
                 MsdElementType.msdElementTypeBsplineKnot => ElementType.Bspline,
                 MsdElementType.msdElementTypeBsplineWeight => ElementType.Bspline,
+                MsdElementType.msdElementTypeBsplineCurve => ElementType.Bspline,
                 MsdElementType.msdElementTypeSharedCell => ElementType.SharedCell,
                 MsdElementType.msdElementTypeSharedCellDefinition => ElementType.SharedCellDefinition,
                 _ => ElementType.None
@@ -492,9 +493,9 @@ namespace SelvaRen.Microstation.Services
             {
                 Element element = graphicalElements.Current;
 
-                // Unlike the other scans, this records ID rather than ID64 and does not guard
-                // against a null element, so a null entry throws here.
-                graphicalElementIds.Add(element.ID);
+                // Unlike the other scans, this does not guard against a null element, so a null
+                // entry throws here.
+                graphicalElementIds.Add(element.ID64);
             }
 
             return graphicalElementIds;

@@ -225,22 +225,24 @@ namespace SelvaRen.Microstation.Services
 
         /// <summary>
         /// Checks that the saved path begins with requiredDriveLetter, compared case-insensitively.
-        /// This is a plain prefix test, so "p:" matches "P:\Images\a.tif". A value without the
-        /// colon, such as "P", also matches a relative path like "Plans\a.tif".
+        /// This is a prefix test, so "p:" matches "P:\Images\a.tif". A bare letter such as "P"
+        /// stands for its drive and is tested as "P:", so a relative path like "Plans\a.tif" is
+        /// reported.
         /// </summary>
         private List<string> GetRastersWithIncorrectPathInModel(DgnModel model, string requiredDriveLetter)
         {
             var rastersWithIncorrectPath = new List<string>();
+            var drivePrefix = requiredDriveLetter.Length == 1 ? requiredDriveLetter + ":" : requiredDriveLetter;
             foreach (var element in model.GetGraphicElements())
             {
                 if (element is RasterFrameElement rasterElement)
                 {
-                    string filePath = rasterElement.GetAttachMoniker().SavedFileName ?? string.Empty;
+                    string filePath = rasterElement.GetAttachMoniker()?.SavedFileName ?? string.Empty;
                     
-                    // An empty path fails this test for any non-empty prefix and is reported as
-                    // "No Path". An empty requiredDriveLetter matches every path, so nothing is
-                    // reported.
-                    if (!filePath.StartsWith(requiredDriveLetter, StringComparison.OrdinalIgnoreCase))
+                    // An empty path, or a raster with no attach moniker, fails this test for any
+                    // non-empty prefix and is reported as "No Path". An empty requiredDriveLetter
+                    // matches every path, so nothing is reported.
+                    if (!filePath.StartsWith(drivePrefix, StringComparison.OrdinalIgnoreCase))
                     {
                         rastersWithIncorrectPath.Add(string.IsNullOrEmpty(filePath) ? "No Path" : filePath);
                     }
@@ -279,7 +281,7 @@ namespace SelvaRen.Microstation.Services
             {
                 if (element is RasterFrameElement rasterElement)
                 {
-                    string filePath = rasterElement.GetAttachMoniker().SavedFileName ?? string.Empty;
+                    string filePath = rasterElement.GetAttachMoniker()?.SavedFileName ?? string.Empty;
                     // This is a substring match, not a check of whole folder names. "Raster" is
                     // found in "C:\Rasters2\a.tif" and in a file name like "Raster.tif". An empty
                     // requiredFolder is found at index 0, so no raster is reported.

@@ -458,15 +458,17 @@ namespace SelvaRen.Microstation.Services
         private List<string> GetReferencesWithIncorrectPathInModel(DgnModel model, string requiredDriveLetter)
         {
             var referencesWithIncorrectPath = new List<string>();
+            // A bare letter stands for its drive, so "P" is tested as "P:".
+            var drivePrefix = requiredDriveLetter.Length == 1 ? requiredDriveLetter + ":" : requiredDriveLetter;
 
             foreach (DgnAttachment attachment in model.GetDgnAttachments())
             {
                 // A missing saved name becomes empty, which never starts with a non-empty drive
                 // letter and is reported as "No Path".
                 var attachPath = attachment.GetAttachMoniker().SavedFileName ?? string.Empty;
-                // This is a plain prefix test ignoring case; with requiredDriveLetter "P", both
-                // "P:\x.dgn" and "Projects\x.dgn" pass.
-                if (!attachPath.StartsWith(requiredDriveLetter, StringComparison.OrdinalIgnoreCase))
+                // This is a prefix test ignoring case; with requiredDriveLetter "P", "P:\x.dgn"
+                // passes and "Projects\x.dgn" is reported.
+                if (!attachPath.StartsWith(drivePrefix, StringComparison.OrdinalIgnoreCase))
                 {
                     referencesWithIncorrectPath.Add(string.IsNullOrEmpty(attachPath) ? "No Path" : attachPath);
                 }
