@@ -59,6 +59,7 @@ namespace SelvaRen.Tests
             var (copy, copied) = await store.CopyRuleSetAsync(loaded, "Drawings - Copy");
             Assert.True(copied);
             Assert.Equal((null, false), await store.CopyRuleSetAsync(loaded, "Drawings - Copy"));
+            Assert.Equal((null, false), await store.CopyRuleSetAsync(loaded, "Drawings/2"));
             Assert.True(File.Exists(Path.Combine(folder, "Drawings - Copy.json")));
 
             var built = (await store.GetAvailableRuleSetsAsync()).Single(r => r.Name == "Drawings");
@@ -121,6 +122,7 @@ namespace SelvaRen.Tests
             Environment.SetEnvironmentVariable(SelvaRenModule.CloudUrlVariable, null);
 
             var created = await cloud.CreateRuleSetAsync("good-key", Drawings(container));
+            Assert.Equal(["Color Table", "Model Count"], (await cloud.GetRuleSetsAsync("good-key")).Single().Rules.Select(r => r.RuleType.Name));
             Assert.Equal((true, "Success"), await cloud.UpdateRuleSetAsync("good-key", created.Id, Drawings(container)));
             var (copy, copied) = await cloud.CopyRuleSetAsync("good-key", created.Id, "Drawings - Copy");
 

@@ -193,7 +193,7 @@ namespace SelvaRen.Rules.Modules
             {
                 // The pass message lists only the found names, so under RequireAny it can leave
                 // out required names that are missing.
-                string successMessage = _referenceMode == RequiredReferenceMode.RequireAll
+                string successMessage = _referenceMode != RequiredReferenceMode.RequireAny
                     ? $"All required references were found in the file"
                     : $"At least one required reference was found in the file";
 
@@ -205,7 +205,7 @@ namespace SelvaRen.Rules.Modules
             else
             {
                 string failureMessage;
-                if (_referenceMode == RequiredReferenceMode.RequireAll)
+                if (_referenceMode != RequiredReferenceMode.RequireAny)
                 {
                     // Under RequireAll only the missing names are listed, e.g. "Missing required
                     // references: A, C".
@@ -219,7 +219,7 @@ namespace SelvaRen.Rules.Modules
                 }
 
                 string consequence;
-                if (_referenceMode == RequiredReferenceMode.RequireAll)
+                if (_referenceMode != RequiredReferenceMode.RequireAny)
                 {
                     consequence = "Ensure all the specified references are attached to the file.";
                 }

@@ -96,8 +96,8 @@ namespace SelvaRen.Rules.Services
             try
             {
                 _cloudClient.SetApiKey(apiKey);
-                // Only the name and description are sent; the rule set's rules are not included in
-                // the create request.
+                // The create request holds only the name and description; the rules follow in an
+                // update of the new set, and a failed update fails the create.
                 var request = new CreateRuleSetRequest
                 {
                     Name = ruleSet.Name,
@@ -106,6 +106,12 @@ namespace SelvaRen.Rules.Services
                 
                 var response =
                     await _cloudClient.PostAsync<CreateRuleSetResponse>($"/api/RuleSet", request).ConfigureAwait(true);
+
+                var (updated, message) = await UpdateRuleSetAsync(apiKey, response.Id, ruleSet).ConfigureAwait(true);
+                if (!updated)
+                {
+                    throw new CloudServiceException(message);
+                }
 
                 return response;
             }

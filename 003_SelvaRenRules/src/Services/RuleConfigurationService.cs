@@ -120,9 +120,11 @@ namespace SelvaRen.Rules.Services
                     CloudId = null
                 };
 
-                // The save result is not checked, so the copy is added and reported as successful
-                // even when writing the file fails.
-                await SaveRuleSetAsync(copy).ConfigureAwait(true);
+                // A copy whose file cannot be written is neither added nor reported as copied.
+                if (!(await SaveRuleSetAsync(copy).ConfigureAwait(true)).Success)
+                {
+                    return (null, false);
+                }
                 _ruleSets.Add(copy);
                 return (copy, true);
             }
