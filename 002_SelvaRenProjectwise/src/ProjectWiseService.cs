@@ -107,6 +107,11 @@ namespace SelvaRen.Projectwise
                 {
                     AppendToEnvironmentPath(System.IO.Path.Combine(pathName, "bin"));
                     _isInitialized = aaApi_Initialize(512);
+                    if (_isInitialized)
+                    {
+                        _ = aaApi_EnableMenuCommand(0, 30869, true);
+                        _ = wpsWDcw_InitModule(0);
+                    }
                 }
                 return _isInitialized;
             }
@@ -117,6 +122,11 @@ namespace SelvaRen.Projectwise
                 {
                     AppendToEnvironmentPath(System.IO.Path.Combine(pathName, "bin"));
                     _isInitialized = aaApi_Initialize(512);
+                    if (_isInitialized)
+                    {
+                        _ = aaApi_EnableMenuCommand(0, 30869, true);
+                        _ = wpsWDcw_InitModule(0);
+                    }
                 }
                 return _isInitialized;
             }
