@@ -205,10 +205,12 @@ namespace SelvaRen.UI.Services
 					return false;
 				}
 
-				// The collection is changed before saving. If the save fails, the rule stays in
-				// the in-memory list anyway.
+				// The collection is changed before saving, and taken back if the save fails.
 				ruleSet.Rules.Add(rule);
-				return (await SaveRuleSetAsync(ruleSet).ConfigureAwait(true)).Success;
+				var saved = (await SaveRuleSetAsync(ruleSet).ConfigureAwait(true)).Success;
+				if (!saved)
+					ruleSet.Rules.Remove(rule);
+				return saved;
 			}
 			catch (Exception ex)
 			{
@@ -228,9 +230,13 @@ namespace SelvaRen.UI.Services
 			try
 			{
 				// Removing a rule that is not in the list changes nothing, but the rule set is
-				// still saved.
+				// still saved. A removed rule is put back if the save fails.
+				var ruleIndex = ruleSet.Rules.IndexOf(rule);
 				ruleSet.Rules.Remove(rule);
-				return (await SaveRuleSetAsync(ruleSet).ConfigureAwait(true)).Success;
+				var saved = (await SaveRuleSetAsync(ruleSet).ConfigureAwait(true)).Success;
+				if (!saved && ruleIndex != -1)
+					ruleSet.Rules.Insert(ruleIndex, rule);
+				return saved;
 			}
 			catch (Exception ex)
 			{
@@ -263,9 +269,13 @@ namespace SelvaRen.UI.Services
 					return false;
 				}
 
-				// The rule is replaced in place, so its position in the list is kept.
+				// The rule is replaced in place, so its position in the list is kept, and the old
+				// rule is put back if the save fails.
 				ruleSet.Rules[ruleIndex] = newRule;
-				return (await SaveRuleSetAsync(ruleSet).ConfigureAwait(true)).Success;
+				var saved = (await SaveRuleSetAsync(ruleSet).ConfigureAwait(true)).Success;
+				if (!saved)
+					ruleSet.Rules[ruleIndex] = oldRule;
+				return saved;
 			}
 			catch (Exception ex)
 			{

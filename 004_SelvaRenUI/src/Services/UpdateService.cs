@@ -46,7 +46,7 @@ namespace SelvaRen.UI.Services
 			try
 			{
 				// First, run a check to see if updates are available
-				var checkProcess = new Process
+				using var checkProcess = new Process
 				{
 					StartInfo = new ProcessStartInfo
 					{
@@ -66,7 +66,7 @@ namespace SelvaRen.UI.Services
 				if (exitCode == 0) // Updates are available
 				{
 					// Run the actual update with UI
-					var updateProcess = new Process
+					using var updateProcess = new Process
 					{
 						StartInfo = new ProcessStartInfo
 						{
@@ -90,6 +90,7 @@ namespace SelvaRen.UI.Services
 								return module?.FileName?.IndexOf("SelvaRen Updater.exe", StringComparison.OrdinalIgnoreCase) >= 0;
 							}
 							catch { return false; }
+							finally { p.Dispose(); }
 						})
 						.ToList().Any())
 					{

@@ -141,7 +141,8 @@ public class AddEditRuleDialogViewModel : ViewModel, IAddEditRuleDialogViewModel
             if (_selectedRuleType?.GetType() != value?.GetType())
             {
                 _selectedRuleType = value;
-                SearchText = _selectedRuleType.Name;
+                // A cleared selection keeps the text typed so far.
+                SearchText = _selectedRuleType?.Name ?? SearchText;
                 OnPropertyChanged(nameof(SelectedRuleType));
                 LoadRuleParameters();
             }
