@@ -18,8 +18,7 @@ namespace Bentley.Interop.MicroStationDGN
     public enum MsdModelType
     {
         msdModelTypeNormal,
-        msdModelTypeSheet,
-        Sheet = msdModelTypeSheet
+        msdModelTypeSheet
     }
 
     public enum MsdElementType

@@ -99,7 +99,7 @@ namespace SelvaRen.Microstation.Services
             // ToList runs the projection here, so every model's attachment count is read before
             // the method returns instead of when the caller enumerates the result.
             return designFile.Models
-                .Cast<Bentley.Interop.MicroStationDGN.ModelReference>()
+                .Cast<ModelReference>()
                 .Select(model => new ModelReferenceInfo
                 {
                     ModelName = model.Name,
@@ -338,7 +338,7 @@ namespace SelvaRen.Microstation.Services
             foreach (ModelReference modelRef in modelReferences)
             {
                 // Check if this is a sheet type
-                if (modelRef.Type == MsdModelType.Sheet)
+                if (modelRef.Type == MsdModelType.msdModelTypeSheet)
                 {
                     string modelName = modelRef.Name;
 
@@ -371,7 +371,7 @@ namespace SelvaRen.Microstation.Services
             foreach (ModelReference modelRef in modelReferences)
             {
                 // Check if this is a sheet type and if it has zero graphical elements
-                if (modelRef.Type == MsdModelType.Sheet && modelRef.GraphicalElementCache.Scan(null).BuildArrayFromContents().Length == 0)
+                if (modelRef.Type == MsdModelType.msdModelTypeSheet && modelRef.GraphicalElementCache.Scan(null).BuildArrayFromContents().Length == 0)
                 {
                     unusedSheets.Add(modelRef.Name);
                 }

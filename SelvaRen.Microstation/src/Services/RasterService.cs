@@ -214,8 +214,7 @@ namespace SelvaRen.Microstation.Services
                         {
                             // A missing saved name is reported as "No Path" so the raster still
                             // shows up.
-                            string fileName = moniker.SavedFileName ?? "No Path";
-                            missingRasters.Add(fileName);
+                            missingRasters.Add(moniker.SavedFileName ?? "No Path");
                         }
                     }
                 }

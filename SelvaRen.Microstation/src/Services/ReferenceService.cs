@@ -310,7 +310,7 @@ namespace SelvaRen.Microstation.Services
                 {
                     // The load status is not checked, so the next line uses whatever model is
                     // returned.
-                    var model = dgnFile.LoadRootModelById(out StatusInt status, modelIndex.Id);
+                    var model = dgnFile.LoadRootModelById(out _, modelIndex.Id);
                     var referencesWithIncorrectPathInModel = GetReferencesWithIncorrectPathInModel(model, requiredDriveLetter);
 
                     if (referencesWithIncorrectPathInModel.Any())
@@ -368,7 +368,7 @@ namespace SelvaRen.Microstation.Services
             {
                 if (modelIndex != null)
                 {
-                    var model = dgnFile.LoadRootModelById(out StatusInt status, modelIndex.Id);
+                    var model = dgnFile.LoadRootModelById(out _, modelIndex.Id);
                     var referencesWithoutFolderInModel = GetReferencesWithoutFolderInModel(model, requiredFolder);
 
                     if (referencesWithoutFolderInModel.Any())
