@@ -9,7 +9,7 @@ namespace SelvaRen.Projectwise
     public class ProjectWiseService : IProjectWiseService
     {
         private const int MAXIMUM_STRING_LENGTH = 1024;
-        readonly private nint _windowHandle;
+        private readonly nint _windowHandle;
         private bool _isInitialized;
         private bool _isInstalled;
         private bool _isLoggedIn;
@@ -50,23 +50,23 @@ namespace SelvaRen.Projectwise
             }
 
             // The capacity is passed along so the native call knows how much it may write.
-            StringBuilder response = new StringBuilder(MAXIMUM_STRING_LENGTH);
+            StringBuilder copiedFilePath = new StringBuilder(MAXIMUM_STRING_LENGTH);
 
             bool success = aaApi_CopyOutDocument(
                 projectId,
                 documentId,
                 aaApi_GetWorkingDirectory(),
-                response,
-                response.Capacity);
+                copiedFilePath,
+                copiedFilePath.Capacity);
 
             // A call that reports success but returns an empty path is still treated as a failure.
-            if (!success || string.IsNullOrEmpty(response.ToString()))
+            if (!success || string.IsNullOrEmpty(copiedFilePath.ToString()))
             {
                 _ = MessageBox.Show("Failed to copy out document", "Warning", MessageBoxButton.OK);
                 return string.Empty;
             }
 
-            return response.ToString();
+            return copiedFilePath.ToString();
         }
 
         public List<string> GetDataSources()
@@ -75,8 +75,7 @@ namespace SelvaRen.Projectwise
             int totalDataSources = aaApi_SelectDatasources();
             for (int i = 0; i < totalDataSources; i++)
             {
-                string dataSource = aaApi_GetDatasourceFullName(i);
-                dataSources.Add(dataSource);
+                dataSources.Add(aaApi_GetDatasourceFullName(i));
             }
 
             return dataSources;
@@ -155,7 +154,7 @@ namespace SelvaRen.Projectwise
             // MAXIMUM_STRING_LENGTH characters.
             StringBuilder defaultDataSourceName = new StringBuilder(dataSources[0], MAXIMUM_STRING_LENGTH);
             DialogReturnCodes response = (DialogReturnCodes)aaApi_LoginDlgExt(
-                this._windowHandle,
+                _windowHandle,
                 "Log In",
                 LoginType.NoIcon,
                 defaultDataSourceName,
@@ -178,7 +177,7 @@ namespace SelvaRen.Projectwise
 
             // The dialog writes through the ref ids, so the caller's values can change even when
             // this method later returns false.
-            if (aaApi_SelectDocumentDlg(_windowHandle, "Select Document", 0, ref projectId, ref documentId) != 1)
+            if ((DialogReturnCodes)aaApi_SelectDocumentDlg(_windowHandle, "Select Document", 0, ref projectId, ref documentId) != DialogReturnCodes.IDOK)
             {
                 return false;
             }
@@ -234,7 +233,7 @@ namespace SelvaRen.Projectwise
 
         private void CheckInstalled()
         {
-            this._isInstalled = !string.IsNullOrEmpty(GetProjectWisePath());
+            _isInstalled = !string.IsNullOrEmpty(GetProjectWisePath());
         }
 
         /// <summary>
@@ -263,40 +262,40 @@ namespace SelvaRen.Projectwise
             try
             {
                 var version = new Version("08.11");
-                string[] subkeys = new string[] { @"SOFTWARE\Bentley\ProjectWise Explorer", @"SOFTWARE\Bentley\ProjectWise" };
-                foreach (string subkey in subkeys)
+                string[] productKeyNames = new string[] { @"SOFTWARE\Bentley\ProjectWise Explorer", @"SOFTWARE\Bentley\ProjectWise" };
+                foreach (string productKeyName in productKeyNames)
                 {
                     using (var key = Microsoft.Win32.Registry.LocalMachine)
-                    using (var subKey1 = key.OpenSubKey(subkey))
+                    using (var productKey = key.OpenSubKey(productKeyName))
                     {
-                        if (subKey1 == null)
+                        if (productKey == null)
                         {
                             continue;
                         }
 
-                        string[] subkey2s = subKey1.GetSubKeyNames();
-                        if (subkey2s == null)
+                        string[] versionKeyNames = productKey.GetSubKeyNames();
+                        if (versionKeyNames == null)
                         {
                             continue;
                         }
 
-                        foreach (string subkey2 in subkey2s)
+                        foreach (string versionKeyName in versionKeyNames)
                         {
-                            using (var subKey2 = subKey1.OpenSubKey(subkey2))
+                            using (var versionKey = productKey.OpenSubKey(versionKeyName))
                             {
-                                if (subKey2 == null)
+                                if (versionKey == null)
                                 {
                                     continue;
                                 }
 
-                                var versionString = (string)subKey2.GetValue("Version");
+                                var versionString = (string)versionKey.GetValue("Version");
                                 if (versionString == null)
                                 {
                                     continue;
                                 }
                                 if (Version.TryParse(versionString, out var newVersion) && newVersion >= version)
                                 {
-                                    pathName = (string)subKey2.GetValue("PathName");
+                                    pathName = (string)versionKey.GetValue("PathName");
                                     // The threshold rises to each accepted version, so a later
                                     // subkey is taken only if it is at least as new.
                                     version = newVersion;
