@@ -1,7 +1,7 @@
 /*
  * STAND-IN for the licence server, which can't be had here. It refuses every product, always:
  * no setting, key, date or variable turns a licence on. Compiled into SelvaRen.Rules
- * (003_SelvaRenRules/SelvaRen.Rules.csproj) and registered by SelvaRenModule.
+ * (SelvaRen.Rules/SelvaRen.Rules.csproj) and registered by SelvaRenModule.
  */
 using SelvaRen.Shared.Enumerations;
 
