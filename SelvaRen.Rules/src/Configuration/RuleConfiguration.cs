@@ -23,15 +23,15 @@ namespace SelvaRen.Rules.Configuration
         /// Joins the entries as "key: value" separated by commas. For example, a count of 2 shows
         /// as "Unused Sheets Count: 2".
         /// </summary>
-        public string ParametersString => string.Join(", ", this.Parameters
+        public string ParametersString => string.Join(", ", Parameters
             .Select(p =>
             {
                 var value = p.Value;
                 // A string parameter that parses as a PrecisionFormat is shown by its display text
                 // instead of the raw name. Enum.TryParse also accepts numeric strings, so "3" is
                 // shown this way too.
-                if (value is string s && Enum.TryParse(s, out Bentley.DgnPlatformNET.PrecisionFormat valueOfEnums))
-                    return $"{p.Key}: {valueOfEnums.GetDisplayText()}";
+                if (value is string s && Enum.TryParse(s, out Bentley.DgnPlatformNET.PrecisionFormat precisionFormat))
+                    return $"{p.Key}: {precisionFormat.GetDisplayText()}";
 
                 return $"{p.Key}: {value}";
             }));

@@ -44,8 +44,7 @@ namespace SelvaRen.Rules.Factories
             // SetParameters is called.
             try
             {
-                var rule = (RuleBase)_context.Resolve(ruleType);
-                return rule;
+                return (RuleBase)_context.Resolve(ruleType);
             }
             catch (Exception ex)
             {

@@ -23,13 +23,13 @@ namespace SelvaRen.Rules.Modules
         /// </summary>
         private int _expectedGraphicalElements;
 
-        private readonly IElementService _ElementService;
+        private readonly IElementService _elementService;
         private readonly IGraphicalElementValidator _graphicalElementValidator;
         private readonly IReportFindingFactory _reportFindingFactory;
 
         public GraphicalElementsInModelSpacesRule(IElementService elementService, IGraphicalElementValidator graphicalElementValidator, IReportFindingFactory reportFindingFactory)
         {
-            _ElementService = elementService ?? throw new ArgumentNullException(nameof(elementService));
+            _elementService = elementService ?? throw new ArgumentNullException(nameof(elementService));
             _graphicalElementValidator = graphicalElementValidator ?? throw new ArgumentNullException(nameof(graphicalElementValidator));
             _reportFindingFactory = reportFindingFactory ?? throw new ArgumentNullException(nameof(reportFindingFactory));
         }
@@ -73,7 +73,7 @@ namespace SelvaRen.Rules.Modules
                 throw new ArgumentNullException(nameof(file));
 
             // Get graphical elements data using the element service
-            var graphicalElements = _ElementService.GetGraphicalElementsInModels(file);
+            var graphicalElements = _elementService.GetGraphicalElementsInModels(file);
 
             // Validate using the validator component
             var (isValid, failureMessage, guidance) =

@@ -13,6 +13,7 @@ using SelvaRen.Rules.Factories;
 using SelvaRen.Rules.Models;
 using SelvaRen.Rules.Validators;
 using SelvaRen.Shared.Models;
+using SelvaRen.Shared.Models.Enums;
 using System;
 using System.Collections.Generic;
 
@@ -21,7 +22,7 @@ namespace SelvaRen.Rules.Modules
     [RuleType("SelvaRen.Rules.Modules.UnusedSheetsRule")]
     class UnusedSheetsRule : RuleBase
     {
-        private int _expectedUnusedSheetsCount;//Integer
+        private int _expectedUnusedSheetsCount;
         private readonly IModelService _modelService;
         private readonly IUnusedSheetsValidator _unusedSheetsValidator;
         private readonly IReportFindingFactory _reportFindingFactory;
@@ -36,7 +37,7 @@ namespace SelvaRen.Rules.Modules
             _unusedSheetsValidator = unusedSheetsValidator ?? throw new ArgumentNullException(nameof(unusedSheetsValidator));
             _reportFindingFactory = reportFindingFactory ?? throw new ArgumentNullException(nameof(reportFindingFactory));
         }
-        public override string Name => "Unused Sheets";//Type of check
+        public override string Name => "Unused Sheets";
         public override Dictionary<string, object> GetParameters()
         {
             return new Dictionary<string, object>
@@ -52,7 +53,7 @@ namespace SelvaRen.Rules.Modules
         /// Convert.ToInt32 accepts the long that a JSON number is read back as, so a saved 3
         /// returns as 3. A non-numeric string would throw a FormatException.
         /// </summary>
-        public override void SetParameters(Dictionary<string, object> parameters, Shared.Models.Enums.FindingSeverity severity)
+        public override void SetParameters(Dictionary<string, object> parameters, FindingSeverity severity)
         {
             if (parameters.TryGetValue("Unused Sheets Count", out var expectedUnusedSheetsCount))
             {

@@ -13,6 +13,7 @@ using SelvaRen.Rules.Factories;
 using SelvaRen.Rules.Models;
 using SelvaRen.Rules.Validators;
 using SelvaRen.Shared.Models;
+using SelvaRen.Shared.Models.Enums;
 using System;
 using System.Collections.Generic;
 
@@ -50,7 +51,7 @@ namespace SelvaRen.Rules.Modules
             };
         }
 
-        public override void SetParameters(Dictionary<string, object> parameters, Shared.Models.Enums.FindingSeverity severity)
+        public override void SetParameters(Dictionary<string, object> parameters, FindingSeverity severity)
         {
             // The key must match the one written by GetParameters. When it is absent, the previous
             // unit is kept while the severity is still replaced.

@@ -16,6 +16,7 @@ using SelvaRen.Rules.Models;
 using SelvaRen.Rules.Validators;
 using SelvaRen.Shared.Helpers;
 using SelvaRen.Shared.Models;
+using SelvaRen.Shared.Models.Enums;
 using System;
 using System.Collections.Generic;
 
@@ -24,7 +25,7 @@ namespace SelvaRen.Rules.Modules
     [RuleType("SelvaRen.Rules.Modules.WorkingUnitsAccuracyRule")]
     public class WorkingUnitsAccuracyRule : RuleBase
     {
-        private Bentley.DgnPlatformNET.PrecisionFormat _precisionFormat;//Enumerator
+        private PrecisionFormat _precisionFormat;
         private readonly IModelService _modelService;
         private readonly IWorkingUnitsAccuracyValidator _workingUnitsAccuracyValidator;
         private readonly IReportFindingFactory _reportFindingFactory;
@@ -48,28 +49,28 @@ namespace SelvaRen.Rules.Modules
             };
         }
 
-        public override void SetParameters(Dictionary<string, object> parameters, Shared.Models.Enums.FindingSeverity severity)
+        public override void SetParameters(Dictionary<string, object> parameters, FindingSeverity severity)
         {
             // The value reaches this method in different forms depending on its source, so each
             // form is converted to the enum separately.
-            if (parameters.TryGetValue("Precision Format", out var PrecisionFormatObj))
+            if (parameters.TryGetValue("Precision Format", out var precisionFormatValue))
             {
                 // Json.NET reads an untyped integer as a long, so a numerically stored format
-                // arrives here. It is cast through int to the enum.
-                if (PrecisionFormatObj is long LongValue)
+                // arrives here. It is cast to the enum.
+                if (precisionFormatValue is long longValue)
                 {
-                    _precisionFormat = (Bentley.DgnPlatformNET.PrecisionFormat)(int)LongValue;
+                    _precisionFormat = (PrecisionFormat)longValue;
                 }
-                else if (PrecisionFormatObj is string strValue)
+                else if (precisionFormatValue is string strValue)
                 {
                     // In case it's stored as a string like "Fractional8"
-                    _precisionFormat = (Bentley.DgnPlatformNET.PrecisionFormat)Enum.Parse(typeof(Bentley.DgnPlatformNET.PrecisionFormat), strValue);
+                    _precisionFormat = (PrecisionFormat)Enum.Parse(typeof(PrecisionFormat), strValue);
                 }
                 else
                 {
                     // Covers a value already held as the enum, for example one taken directly from
                     // GetParameters without passing through JSON.
-                    _precisionFormat = (Bentley.DgnPlatformNET.PrecisionFormat)PrecisionFormatObj;
+                    _precisionFormat = (PrecisionFormat)precisionFormatValue;
                 }
             }
 
