@@ -40,9 +40,9 @@ namespace SelvaRen.Rules.Models
             // once per rule, in the order the rules were added.
             var findings = _rules.Select(rule => rule.Validate(file));
 
-            foreach (var r in findings)
+            foreach (var finding in findings)
             {
-                report.Findings.Add(r);
+                report.Findings.Add(finding);
             }
 
             // Failed findings are counted per severity, and passed findings across all three
